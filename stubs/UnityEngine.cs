@@ -10,7 +10,7 @@ namespace UnityEngine
 {
     public class Object
     {
-        public string name;
+        public virtual string name { get; set; }
         public HideFlags hideFlags;
         internal bool destroyed;
 
@@ -156,6 +156,8 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject;
+
+        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public Transform transform { get { return gameObject.transform; } }
 
