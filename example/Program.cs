@@ -78,7 +78,7 @@ public static class Program
         player.armsAnimator.gameObject.AddComponent<PunchEventController>().player = player;
 
         SafeSpaceController safeSpace = Add<SafeSpaceController>("SafeSpace", null);
-        safeSpace.maxRadius = 6;
+        safeSpace.maxRadius = 8;
         safeSpace.minRadius = 4;
         safeSpace.model = new GameObject("Model").transform;
         safeSpace.modelMin = new GameObject("ModelMin").transform;
