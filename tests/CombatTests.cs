@@ -84,6 +84,29 @@ public class CombatTests
     }
 
     [Fact]
+    public void AKillWidensTheSafeSpaceUpToItsMaximumAndItKnowsWhetherThePlayerIsInside()
+    {
+        OpenGameplay();
+        SafeSpaceController safeSpace = Game.Find<SafeSpaceController>();
+        Game.Play("50");
+        float drained = safeSpace.Radius;
+        Game.Kill(hint);
+        Game.Play("20");
+        Assert.Equal(drained + 0.075f, safeSpace.Radius);
+
+        Hitt far = Game.Spawn(new Vector3(30, 1.5f, 0));
+        safeSpace.Reset();
+        Game.Kill(far);
+        Game.Play("20");
+        Assert.Equal(safeSpace.maxRadius, safeSpace.Radius);
+
+        Assert.True(safeSpace.IsPlayerInSafeSpace);
+        Game.Find<Player>().transform.position = new Vector3(30, 0, 0);
+        Game.Play("1");
+        Assert.False(safeSpace.IsPlayerInSafeSpace);
+    }
+
+    [Fact]
     public void AHittPunchedIntoAnotherIsAReHittThatDamagesBoth()
     {
         OpenGameplay();
