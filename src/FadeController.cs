@@ -6,9 +6,7 @@ public class FadeController : MonoBehaviour
     public CanvasGroup overlay;
     public float fadeTime = 0.5f;
 
-    /// <summary>
-    /// Unscaled time, so a fade also runs while the game is paused.
-    /// </summary>
+    // Fades run in unscaled time, so that Quit works from the pause menu.
     public IEnumerator FadeOut()
     {
         return Fade(0, 1);

@@ -7,10 +7,8 @@ public class HittPool : MonoBehaviour
 
     private List<Hitt> hitts = new List<Hitt>();
 
-    /// <summary>
-    /// Reuses an inactive Hitt, else clones the prefab and keeps the clone for later waves. The
-    /// caller positions, fills, activates and inits it.
-    /// </summary>
+    // Reuses an inactive Hitt, else clones the prefab and keeps the clone for later waves; the
+    // caller positions, fills, activates and inits it.
     public Hitt GetHitt()
     {
         foreach (Hitt hitt in hitts)

@@ -57,6 +57,7 @@ namespace UnityEngine
             foreach (GameObject go in objects.ToArray()) Object.Destroy(go);
             Time.time = Time.levelLoadTime = 0;
             Time.timeScale = 1;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             Random.random = new System.Random(1);
             Cursor.lockState = CursorLockMode.None;
             Input.held.Clear();

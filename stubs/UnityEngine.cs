@@ -332,7 +332,7 @@ namespace UnityEngine
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
         public static float Clamp(float value, float min, float max) { return Math.Min(max, Math.Max(min, value)); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp(t, 0, 1); }
-        public static bool Approximately(float a, float b) { return Math.Abs(a - b) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1e-5f); }
+        public static bool Approximately(float a, float b) { return Math.Abs(a - b) < 1e-5f; }
 
         // A critically damped spring toward target that reaches it in about smoothTime.
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
