@@ -54,7 +54,7 @@ namespace UnityEngine
         // Clears everything, DontDestroyOnLoad objects too, and loads the scene as a new run would.
         public static void Start(string scene)
         {
-            foreach (GameObject go in objects.ToArray()) Object.Destroy(go);
+            foreach (GameObject go in objects) go.keep = false;
             Time.time = Time.levelLoadTime = 0;
             Time.timeScale = 1;
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
