@@ -65,13 +65,17 @@ public class HittController : MonoBehaviour
                 safeSpaceController.Reset();
                 if (showHints && waveCount < hintHitts.Length)
                 {
-                    // Hint i stays active until killed; waveCount only rises when a wave finishes.
+                    // Hint i stays active until killed; waveCount only rises when a wave finishes, so
+                    // the loop waits for the wave that the hint's death starts.
+                    int hint = waveCount;
                     if (waveCount > 0) yield return new WaitForSeconds(waitBeforeSpawn);
                     if (!hintHitts[waveCount].activeSelf)
                     {
                         hintHitts[waveCount].SetActive(true);
+                        hintHitts[waveCount].GetComponent<Hitt>().Init();
                         hintHitts[waveCount].transform.rotation = Quaternion.LookRotation(player.transform.position - hintHitts[waveCount].transform.position);
                     }
+                    while (waveCount == hint) yield return null;
                 }
                 else
                 {

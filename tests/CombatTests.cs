@@ -66,6 +66,21 @@ public class CombatTests
         Assert.Subset(third.ToHashSet(), first.ToHashSet());
     }
 
+    [Fact]
+    public void AKilledHintStaysDownAndCountedWhileItsSlowWaveIsClearedAsItSpawns()
+    {
+        OpenGameplay();
+        Game.Find<HittController>().spawnTime = 10;
+        Game.Kill(hint);
+        for (int i = 0; i < 500; i++)
+        {
+            Game.Play("1");
+            foreach (Hitt hitt in Wave()) if (hitt.Health > 0 && hitt.SpawnTime < Time.time) Game.Kill(hitt);
+        }
+        Assert.False(hint.gameObject.activeSelf);
+        Assert.DoesNotContain("NotificationCount: -1", Game.Shown);
+    }
+
     static Hitt[] Wave()
     {
         return UnityEngine.Object.FindObjectsOfType<Hitt>().Where(h => h.name == "Hitt").ToArray();
@@ -127,15 +142,16 @@ public class CombatTests
         Assert.True(game.notificationContainer.activeSelf);
         Game.Kill(a);
         Game.Kill(b);
+        Game.Kill(hint);
         Game.Play("20");
-        Assert.Contains("text ComboLabel: 2x Hitt Combo", Game.Shown);
+        Assert.Contains("text ComboLabel: 3x Hitt Combo", Game.Shown);
         Assert.Contains("play Combo: Combo", Game.Shown);
         Assert.False(game.notificationContainer.activeSelf);
         int killScore = game.Score;
 
         Game.Play("60");
         Assert.Equal(0, game.Combo);
-        Assert.Equal(2 * killScore, game.Score);
+        Assert.Equal(3 * killScore, game.Score);
         Game.Play("300");
         Assert.Equal(game.Score.ToString(), game.scoreLabel.text);
     }
