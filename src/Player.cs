@@ -31,7 +31,6 @@ public class Player : MonoBehaviour
     {
         camera = Camera.main.transform;
         soundPlayer = GetComponent<SoundPlayer>();
-        soundPlayer = GetComponent<SoundPlayer>();
         fpInput = GetComponent<vp_FPInput>();
     }
 
@@ -53,7 +52,7 @@ public class Player : MonoBehaviour
         RaycastHit hit;
         // The sphere starts 0.2 units behind the camera so colliders already touching or
         // overlapping the camera are still caught.
-        if (Physics.SphereCast(camera.position - (camera.forward * 0.2f), 0.4f, camera.forward, out hit, maxPunchDistance, (int)punchLayerMask))
+        if (Physics.SphereCast(camera.position - (camera.forward * 0.2f), 0.4f, camera.forward, out hit, maxPunchDistance, punchLayerMask))
         {
             HittHitCollider collider = hit.collider.GetComponent<HittHitCollider>();
             // A hit on a collider without HittHitCollider plays no sound at all, neither punch nor
