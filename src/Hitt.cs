@@ -35,7 +35,6 @@ public class Hitt : MonoBehaviour
     public GameObject container;
     public ParticleSystem explosion;
     
-    Transform target;
     SoundPlayer soundPlayer;
     Player player;
     SafeSpaceController safeSpace;
@@ -90,8 +89,6 @@ public class Hitt : MonoBehaviour
 
         onSpawn.Invoke();
     }
-
-    Vector3 dirSafeSpace;
 
     void FixedUpdate()
     {
