@@ -65,9 +65,9 @@ public class Hitt : MonoBehaviour
         soundPlayer = GetComponent<SoundPlayer>();
         safeSpace = FindObjectOfType<SafeSpaceController>();
 
-        float force = Random.value * Random.value * minMovementSpeed;
-        minMovementSpeed += force;
-        maxMovementSpeed += force;
+        float boost = Random.value * Random.value * minMovementSpeed;
+        minMovementSpeed += boost;
+        maxMovementSpeed += boost;
 
         Health = maxHealth;
     }

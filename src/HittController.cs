@@ -133,10 +133,10 @@ public class HittController : MonoBehaviour
         Vector3 direction = new Vector3(point.x, 0, point.y);
         // Distance from the world origin runs from minRadius up to minRadius + maxRadius: 12 to 32
         // with defaults.
-        Vector3 force = (direction.normalized * minRadius) + (direction * maxRadius);
+        Vector3 position = (direction.normalized * minRadius) + (direction * maxRadius);
 
-        hitt.transform.position = force + (Vector3.up * Random.Range(0.8f, 2.5f));
-        hitt.transform.rotation = Quaternion.LookRotation(player.transform.position - force);
+        hitt.transform.position = position + (Vector3.up * Random.Range(0.8f, 2.5f));
+        hitt.transform.rotation = Quaternion.LookRotation(player.transform.position - position);
 
         // Requires at least one user; an empty array gives index -1.
         int randomIndex = Mathf.RoundToInt(Random.value * (content.hitterUsers.Length - 1));
