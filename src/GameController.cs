@@ -44,7 +44,7 @@ public class GameController : MonoBehaviour
     /// At zero or below the notification badge is hidden; the count itself is not clamped.
     /// </summary>
     int _notificationCount;
-    public int NotificationCounts
+    public int NotificationCount
     {
         get { return _notificationCount; }
         set
@@ -137,7 +137,7 @@ public class GameController : MonoBehaviour
 
     private void Awake()
     {
-        NotificationCounts = 0;
+        NotificationCount = 0;
         Score = 0;
         KillCount = 0;
         RehittCount = 0;
@@ -341,7 +341,7 @@ public class GameController : MonoBehaviour
 
     public void OnHittSpawn()
     {
-        NotificationCounts++;
+        NotificationCount++;
     }
 
     public void OnRehitt()
@@ -353,7 +353,7 @@ public class GameController : MonoBehaviour
     public void OnHittDie(Hitt hitt)
     {
         KillCount++;
-        NotificationCounts--;
+        NotificationCount--;
         // Points scale with the curve evaluated at the seconds this Hitt was alive.
         int hittScore = Mathf.RoundToInt(scorePerHitt * scorePerHittByLifetime.Evaluate(Time.time - hitt.SpawnTime));
         Score += hittScore;

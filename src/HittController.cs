@@ -60,7 +60,7 @@ public class HittController : MonoBehaviour
     {
         while(true)
         {
-            if (gameController.NotificationCounts <= 0)
+            if (gameController.NotificationCount <= 0)
             {
                 safeSpaceController.Reset();
                 if (showHints && waveCount < hintHitts.Length)
